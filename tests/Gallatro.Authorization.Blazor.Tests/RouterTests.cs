@@ -26,15 +26,9 @@ public class RouterTests : BunitContext
     [GallatroAuthorize<ReadDoc>("doc")]
     public class IntPage : ComponentBase { [GallatroResourceIdentifier("doc")] public int Id { get; set; } }
 
-    private readonly RuleService _service;
+    private readonly RuleService _service = new("Member", "doc:x");
 
-    public RouterTests() : this(new RuleService("Member", "doc:x")) { }
-
-    private RouterTests(RuleService service)
-    {
-        _service = service;
-        Services.AddSingleton<IGallatroAuthorizationService>(service);
-    }
+    public RouterTests() => Services.AddSingleton<IGallatroAuthorizationService>(_service);
 
     private string RenderPage(Type page, string key = "", object? value = null) =>
         Render<GallatroAuthorizationRouter>(p => p

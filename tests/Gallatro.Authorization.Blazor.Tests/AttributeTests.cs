@@ -11,18 +11,16 @@ public class AttributeTests
         public IGallatroAuthorize Instantiate(string resourceIdentifier) => this;
     }
 
-    private static string Names(IGallatroAuthorize[] requirements) => string.Join(",", requirements.Select(RuleService.Name));
-
     [Fact]
     public void InstantiatesTheRuleTypes()
     {
         var byTypes = new GallatroAuthorizeAttribute("doc", typeof(Member), typeof(ReadDoc));
         var generic = new GallatroAuthorizeAttribute<ReadDoc>("doc");
 
-        Assert.Equal("doc Member,doc:", byTypes.ResourceName + " " + Names(byTypes.Requirements));
-        Assert.Equal("doc doc:", generic.ResourceName + " " + Names(generic.Requirements));
-        Assert.Equal("Member", Names(new NabuAuthorizeAttribute(typeof(Member)).Requirements));
-        Assert.Equal("doc:", Names(new NabuAuthorizeAttribute<ReadDoc>().Requirements));
+        Assert.Equal("doc Member,doc:", byTypes.ResourceName + " " + RuleService.Names(byTypes.Requirements));
+        Assert.Equal("doc doc:", generic.ResourceName + " " + RuleService.Names(generic.Requirements));
+        Assert.Equal("Member", RuleService.Names(new NabuAuthorizeAttribute(typeof(Member)).Requirements));
+        Assert.Equal("doc:", RuleService.Names(new NabuAuthorizeAttribute<ReadDoc>().Requirements));
     }
 
     [Fact]

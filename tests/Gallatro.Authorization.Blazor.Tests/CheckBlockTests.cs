@@ -17,7 +17,7 @@ public class CheckBlockTests : BunitContext
             .Add(b => b.Authorizations, [new Member(), new ReadDoc()])
             .Add(b => b.ResourceIdentifiers, ids)
             .Add(b => b.Authorized, "ok")
-            .Add(b => b.UnAuthorized, failed => "denied:" + string.Join(",", failed.Select(RuleService.Name)))).Markup;
+            .Add(b => b.UnAuthorized, failed => "denied:" + RuleService.Names(failed))).Markup;
 
     [Theory]
     [InlineData("a", "ok")]

@@ -34,7 +34,7 @@ public class RouterTests : BunitContext
         Render<GallatroAuthorizationRouter>(p => p
             .Add(r => r.RouteData, new RouteData(page, new Dictionary<string, object?> { [key] = value }))
             .Add(r => r.Authorized, "ok")
-            .Add(r => r.UnAuthorized, failed => "denied:" + string.Join(",", failed.Select(RuleService.Name)))).Markup;
+            .Add(r => r.UnAuthorized, failed => "denied:" + RuleService.Names(failed))).Markup;
 
     [Theory]
     [InlineData("a", "ok")]

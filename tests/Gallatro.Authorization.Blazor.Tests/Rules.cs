@@ -30,6 +30,8 @@ public class RuleService(params string[] denied) : IGallatroAuthorizationService
 
     public static string Name(IGallatroAuthorize rule) => rule is ReadDoc doc ? "doc:" + doc.Id : rule.GetType().Name;
 
+    public static string Names(IGallatroAuthorize[] rules) => string.Join(",", rules.Select(Name));
+
     public Task<GallatroAuthorizationResult> AuthorizeAsync(IGallatroAuthorize[] requirements)
     {
         Seen.AddRange(requirements.Select(Name));

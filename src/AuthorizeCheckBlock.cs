@@ -6,7 +6,7 @@ using Microsoft.AspNetCore.Components.Rendering;
 namespace Gallatro.Authorization.Blazor;
 
 /// <summary>
-/// Shows Loading until the first check completes, then Authorized or UnAuthorized with the failed
+/// Shows Loading until each check completes, then Authorized or UnAuthorized with the failed
 /// requirements; checks rerun on every parameter set.
 /// </summary>
 public class AuthorizeCheckBlock : ComponentBase
@@ -47,6 +47,8 @@ public class AuthorizeCheckBlock : ComponentBase
     protected override async Task OnParametersSetAsync()
     {
         await base.OnParametersSetAsync();
+        // Loading is shown until the new parameters are checked, not the previous result.
+        _authorized = null;
         ProcessRights();
         await CheckAuthorization();
     }
@@ -79,7 +81,10 @@ public class AuthorizeCheckBlock : ComponentBase
     public async Task CheckAuthorization()
     {
         // An empty requirement array is still sent; the result depends on the service.
+        var requirements = _processedRequirements;
         var authorizationResult = await _authService.AuthorizeAsync(_processedRequirements);
+        // A check for parameters that have since been replaced leaves the newer check's result.
+        if (requirements != _processedRequirements) return;
 
         if (!authorizationResult.Succeeded)
         {

@@ -44,12 +44,15 @@ public class GallatroAuthorizationRouter : ComponentBase
     protected override async Task OnParametersSetAsync()
     {
         // The check runs before the base call, so base work sees the decided state.
+        // Until it is decided, Loading is shown rather than the previous page's result.
+        _authorized = null;
         await CheckAuthorization();
         await base.OnParametersSetAsync();
     }
 
     public async Task CheckAuthorization()
     {
+        var routeData = RouteData;
         // Only public properties are scanned, because GetProperties without flags returns public
         // members.
         var pageType = RouteData.PageType;
@@ -122,6 +125,8 @@ public class GallatroAuthorizationRouter : ComponentBase
             }
 
             var authorizationResult = await _authService.AuthorizeAsync(processedRequirements.ToArray());
+            // A check for a route that has since been replaced leaves the newer check's result.
+            if (routeData != RouteData) return;
 
             //Si l'utilisateur échoue, met à jour le composant
             if (!authorizationResult.Succeeded)

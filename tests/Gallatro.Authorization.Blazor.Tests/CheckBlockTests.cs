@@ -12,12 +12,15 @@ public class CheckBlockTests : BunitContext
 
     public CheckBlockTests() => Services.AddSingleton<IGallatroAuthorizationService>(_service);
 
-    private string RenderBlock(params string[] ids) =>
+    private IRenderedComponent<AuthorizeCheckBlock> RenderBlockComponent(params string[] ids) =>
         Render<AuthorizeCheckBlock>(p => p
             .Add(b => b.Authorizations, [new Member(), new ReadDoc()])
             .Add(b => b.ResourceIdentifiers, ids)
+            .Add(b => b.Loading, "loading")
             .Add(b => b.Authorized, "ok")
-            .Add(b => b.UnAuthorized, failed => "denied:" + RuleService.Names(failed))).Markup;
+            .Add(b => b.UnAuthorized, failed => "denied:" + RuleService.Names(failed)));
+
+    private string RenderBlock(params string[] ids) => RenderBlockComponent(ids).Markup;
 
     [Theory]
     [InlineData("a", "ok")]
@@ -25,6 +28,19 @@ public class CheckBlockTests : BunitContext
     public void RendersAuthorizedOrTheFailedRequirements(string id, string expected)
     {
         Assert.Equal(expected, RenderBlock(id));
+    }
+
+    [Fact]
+    public void ShowsLoadingWhileNewIdentifiersAreCheckedAndKeepsTheLatestResult()
+    {
+        var cut = RenderBlockComponent("a");
+        _service.Hold = true;
+        cut.Render(p => p.Add(b => b.ResourceIdentifiers, ["x"]));
+        Assert.Equal("loading", cut.Markup);
+        cut.Render(p => p.Add(b => b.ResourceIdentifiers, ["a"]));
+        cut.InvokeAsync(_service.Held[1].SetResult);
+        cut.InvokeAsync(_service.Held[0].SetResult);
+        Assert.Equal("ok", cut.Markup);
     }
 
     [Fact]

@@ -30,11 +30,16 @@ public class RouterTests : BunitContext
 
     public RouterTests() => Services.AddSingleton<IGallatroAuthorizationService>(_service);
 
-    private string RenderPage(Type page, string key = "", object? value = null) =>
+    private static RouteData Route(Type page, string key, object? value) => new(page, new Dictionary<string, object?> { [key] = value });
+
+    private IRenderedComponent<GallatroAuthorizationRouter> RenderRouter(RouteData route) =>
         Render<GallatroAuthorizationRouter>(p => p
-            .Add(r => r.RouteData, new RouteData(page, new Dictionary<string, object?> { [key] = value }))
+            .Add(r => r.RouteData, route)
+            .Add(r => r.Loading, "loading")
             .Add(r => r.Authorized, "ok")
-            .Add(r => r.UnAuthorized, failed => "denied:" + RuleService.Names(failed))).Markup;
+            .Add(r => r.UnAuthorized, failed => "denied:" + RuleService.Names(failed)));
+
+    private string RenderPage(Type page, string key = "", object? value = null) => RenderRouter(Route(page, key, value)).Markup;
 
     [Theory]
     [InlineData("a", "ok")]
@@ -42,6 +47,19 @@ public class RouterTests : BunitContext
     public void RendersAuthorizedOrTheFailedRequirements(string id, string expected)
     {
         Assert.Equal(expected, RenderPage(typeof(DocPage), "Id", id));
+    }
+
+    [Fact]
+    public void ShowsLoadingWhileANewRouteIsCheckedAndKeepsTheLatestRoutesResult()
+    {
+        var cut = RenderRouter(Route(typeof(DocPage), "Id", "a"));
+        _service.Hold = true;
+        cut.Render(p => p.Add(r => r.RouteData, Route(typeof(DocPage), "Id", "x")));
+        Assert.Equal("loading", cut.Markup);
+        cut.Render(p => p.Add(r => r.RouteData, Route(typeof(DocPage), "Id", "a")));
+        cut.InvokeAsync(_service.Held[1].SetResult);
+        cut.InvokeAsync(_service.Held[0].SetResult);
+        Assert.Equal("ok", cut.Markup);
     }
 
     [Fact]

@@ -22,11 +22,14 @@ public class ReadDoc : IGallatroAuthorize
 }
 
 /// <summary>
-/// The caller's service: fails the rules whose names are denied and records what it was asked.
+/// The caller's service: fails the rules whose names are denied and records what it was asked;
+/// while Hold is set, each answer waits for its gate in Held.
 /// </summary>
 public class RuleService(params string[] denied) : IGallatroAuthorizationService
 {
     public List<string> Seen { get; } = [];
+    public bool Hold { get; set; }
+    public List<TaskCompletionSource> Held { get; } = [];
 
     public static string Name(IGallatroAuthorize rule) => rule is ReadDoc doc ? "doc:" + doc.Id : rule.GetType().Name;
 
@@ -36,6 +39,9 @@ public class RuleService(params string[] denied) : IGallatroAuthorizationService
     {
         Seen.AddRange(requirements.Select(Name));
         var failed = requirements.Where(r => denied.Contains(Name(r))).ToArray();
-        return Task.FromResult(new GallatroAuthorizationResult { Succeeded = failed.Length == 0, FailedRequirements = failed });
+        var result = new GallatroAuthorizationResult { Succeeded = failed.Length == 0, FailedRequirements = failed };
+        if (!Hold) return Task.FromResult(result);
+        Held.Add(new TaskCompletionSource());
+        return Held[^1].Task.ContinueWith(_ => result, TaskContinuationOptions.ExecuteSynchronously);
     }
 }

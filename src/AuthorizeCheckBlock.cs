@@ -27,21 +27,21 @@ public class AuthorizeCheckBlock : ComponentBase
     private IGallatroAuthorize[] _failedRequirements = [];
     private IGallatroAuthorize[] _processedRequirements = [];
 
-    protected override void BuildRenderTree(RenderTreeBuilder __builder)
+    protected override void BuildRenderTree(RenderTreeBuilder builder)
     {
         if (_authorized == null)
         {
-            __builder.AddContent(0, Loading);
+            builder.AddContent(0, Loading);
             return;
         }
 
         if (_authorized.Value)
         {
-            __builder.AddContent(1, Authorized);
+            builder.AddContent(1, Authorized);
             return;
         }
 
-        __builder.AddContent(2, UnAuthorized?.Invoke(_failedRequirements));
+        builder.AddContent(2, UnAuthorized?.Invoke(_failedRequirements));
     }
 
     protected override async Task OnParametersSetAsync()

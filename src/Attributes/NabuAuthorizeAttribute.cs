@@ -11,25 +11,25 @@ namespace Gallatro.Authorization.Blazor.Attributes
 
         public NabuAuthorizeAttribute(params Type[] types)
         {
-            var temp = new List<IGallatroAuthorize>();
-            foreach (var item in types)
+            var requirements = new List<IGallatroAuthorize>();
+            foreach (var type in types)
             {
                 // Each type must implement IGallatroAuthorize, otherwise the attribute throws when
                 // it is constructed.
-                if (!item.IsAssignableTo(typeof(IGallatroAuthorize)))
-                    throw new ArrayTypeMismatchException($"{item.FullName} don't implement {typeof(IGallatroAuthorize).FullName}");
+                if (!type.IsAssignableTo(typeof(IGallatroAuthorize)))
+                    throw new ArrayTypeMismatchException($"{type.FullName} don't implement {typeof(IGallatroAuthorize).FullName}");
 
                 // Only a public parameterless constructor counts, because the requirement is
                 // created with no arguments.
-                var tempConstructor = item.GetConstructor(Array.Empty<Type>());
-                if (tempConstructor == null)
-                    throw new ArgumentException($"{item.FullName} don't have parameterless constructor");
+                var constructor = type.GetConstructor(Array.Empty<Type>());
+                if (constructor == null)
+                    throw new ArgumentException($"{type.FullName} don't have parameterless constructor");
 
-                temp.Add((IGallatroAuthorize)tempConstructor.Invoke(Array.Empty<object>()));
+                requirements.Add((IGallatroAuthorize)constructor.Invoke(Array.Empty<object>()));
             }
 
             // An empty type list gives an empty Requirements array.
-            Requirements = temp.ToArray();
+            Requirements = requirements.ToArray();
         }
 
         /// <summary>

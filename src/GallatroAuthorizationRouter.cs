@@ -110,7 +110,7 @@ public class GallatroAuthorizationRouter : ComponentBase
 
                 // An empty identifier list would otherwise drop the resource requirements and
                 // pass.
-                if (resourceIdentifierRequirements.Any() && !resourceIdentifiers.Any())
+                if (!resourceIdentifiers.Any())
                 {
                     throw new ResourceIdentifierNotFoundException();
                 }
